@@ -214,7 +214,7 @@ namespace Saturnalia.Russian
         // и до конца строки или следующего тега.
         private static readonly Regex LockerRegex = new Regex(
             @"(^|>)(\s*\d{1,3}\s+)([A-Z][a-z]{2,})(\s*)(?=<|$)",
-            RegexOptions.Compiled);
+            RegexOptions.Compiled | RegexOptions.Multiline);
 
         // Игровые слова, которые формой совпадают с именами — не транслитерируем.
         private static readonly HashSet<string> NotNames = new HashSet<string>(StringComparer.Ordinal)
